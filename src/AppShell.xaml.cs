@@ -1,0 +1,10 @@
+namespace ELROTO
+{
+    public partial class AppShell : Shell
+    {
+        public AppShell()
+        {
+            InitializeComponent();
+        }
+    }
+}
