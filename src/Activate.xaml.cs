@@ -2,6 +2,11 @@ namespace ELROTO;
 
 public partial class Activate : ContentPage
 {
+    /// <summary>
+    /// The activation server's address: ACTIVATION_URL when it is set.
+    /// </summary>
+    static string ActivationUrl => Environment.GetEnvironmentVariable("ACTIVATION_URL") ?? "https://eltator.sk/activateapp.asp";
+
 	public Activate()
 	{
 		InitializeComponent();
@@ -25,13 +30,13 @@ public partial class Activate : ContentPage
 
     private async void OnActivateClicked(object sender, EventArgs e)
 	{
-        if (userNameEnt.Text is null)
+        if (string.IsNullOrEmpty(userNameEnt.Text))
         {
             ResponseTxt.Text = "Zadajte užívateľa.";
             return;
         }
 
-        if (pwdEnt.Text is null)
+        if (string.IsNullOrEmpty(pwdEnt.Text))
         {
             ResponseTxt.Text = "Zadajte heslo.";
             return;
@@ -43,7 +48,7 @@ public partial class Activate : ContentPage
             HttpClient httpClient = new HttpClient();
             httpClient.Timeout = TimeSpan.FromSeconds(5);
 
-            Uri uri = new Uri(string.Format("https://eltator.sk/activateapp.asp?typ=0&param1={0}&param2={1}", Uri.EscapeDataString(userNameEnt.Text), Uri.EscapeDataString(pwdEnt.Text)));
+            Uri uri = new Uri(string.Format(ActivationUrl + "?typ=0&param1={0}&param2={1}", Uri.EscapeDataString(userNameEnt.Text), Uri.EscapeDataString(pwdEnt.Text)));
             HttpResponseMessage response = await httpClient.GetAsync(uri);
             if (response.IsSuccessStatusCode)
             {
@@ -65,7 +70,7 @@ public partial class Activate : ContentPage
             }
 
             content = "";
-            uri = new Uri(string.Format("https://eltator.sk/activateapp.asp?typ=1&param1={0}&param2={1}", Uri.EscapeDataString(userNameEnt.Text), Uri.EscapeDataString(pwdEnt.Text)));
+            uri = new Uri(string.Format(ActivationUrl + "?typ=1&param1={0}&param2={1}", Uri.EscapeDataString(userNameEnt.Text), Uri.EscapeDataString(pwdEnt.Text)));
             response = await httpClient.GetAsync(uri);
             if (response.IsSuccessStatusCode)
             {
