@@ -5,7 +5,6 @@ using Microsoft.Maui.Hosting;
 
 namespace ELROTO
 {
-    [Application]
     public class MainApplication : MauiApplication
     {
         public MainApplication(IntPtr handle, JniHandleOwnership ownership)

@@ -40,7 +40,7 @@ namespace ELROTO
                 200);
 
             // Paint for drawing
-            SKPaint paint = new SKPaint
+            using SKPaint paint = new SKPaint
             {
                 Style = SKPaintStyle.Fill,
                 Color = SKColors.Blue
@@ -73,7 +73,8 @@ namespace ELROTO
             var results = e.BarcodeResults;
             var bitmap = e.ImageData;
             var _bitmap = bitmap.Length;
-            var image = Microsoft.Maui.Graphics.Platform.PlatformImage.FromStream(new MemoryStream(bitmap));
+            using var stream = new MemoryStream(bitmap);
+            using var image = Microsoft.Maui.Graphics.Platform.PlatformImage.FromStream(stream);
             var imageWidth = image.Width;
             var imageHeight = image.Height;
             var result = string.Empty;
