@@ -24,8 +24,6 @@ namespace ELROTO
         {
             var width = canvasView.Width;
             var height = canvasView.Height;
-            var cameraViewWidth = cameraView.Width;
-            var cameraViewHeight = cameraView.Height;
             var surface = args.Surface;
             var canvas = surface.Canvas;
             var pixelDensity = DeviceDisplay.MainDisplayInfo.Density;
@@ -72,7 +70,6 @@ namespace ELROTO
         {
             var results = e.BarcodeResults;
             var bitmap = e.ImageData;
-            var _bitmap = bitmap.Length;
             using var stream = new MemoryStream(bitmap);
             using var image = Microsoft.Maui.Graphics.Platform.PlatformImage.FromStream(stream);
             var imageWidth = image.Width;
