@@ -77,11 +77,11 @@ namespace ELROTO
             var result = string.Empty;
             for (var i = 0; i < results.Count; i++)
             {
-                var cornerPonts = results[i].CornerPoints;
+                var cornerPoints = results[i].CornerPoints;
                 // Averages the four corners; for example x values 10, 30, 30, 10 give a centre of
                 // 20.
-                var barcodeCenterX = (cornerPonts[0].X + cornerPonts[1].X + cornerPonts[2].X + cornerPonts[3].X) / 4;
-                var barcodeCenterY = (cornerPonts[0].Y + cornerPonts[1].Y + cornerPonts[2].Y + cornerPonts[3].Y) / 4;
+                var barcodeCenterX = (cornerPoints[0].X + cornerPoints[1].X + cornerPoints[2].X + cornerPoints[3].X) / 4;
+                var barcodeCenterY = (cornerPoints[0].Y + cornerPoints[1].Y + cornerPoints[2].Y + cornerPoints[3].Y) / 4;
                 var diffWidth = barcodeCenterX - imageWidth / 2;
                 if (diffWidth < 0)
                 {
